@@ -85,8 +85,7 @@ namespace ASRepository.Impl
 
 
         /// <summary>
-        /// BuildModel never calls AddLocalization, so localized column names apply only if some
-        /// other path invokes it.
+        /// Maps the localized columns of the current language through AddLocalization.
         /// </summary>
         public override void BuildModel(DbModelBuilder modelBuilder)
         {
@@ -106,6 +105,7 @@ namespace ASRepository.Impl
             modelBuilder.Entity<ASDataObjects.AstorProfiles.ProfileDynamicClassDesc>();
             modelBuilder.Entity<ASDataObjects.AstorProfiles.ExtnamesToIntname>();
             modelBuilder.Entity<ASDataObjects.AstorProfiles.RevitASProfileConversion>();
+            AddLocalization(modelBuilder);
             // create entity relationships, primary keys etc.
             modelBuilder
                 .Entity<ASDataObjects.AstorProfiles.ProfileDynamicSubtype>()
