@@ -34,21 +34,26 @@ namespace ASRepository.Tests
                 Host.Execute(conn, "INSERT INTO ProfileSubtypes (Description, Description_DE) VALUES ('Hot rolled', 'Warmgewalzt')");
             }
 
-            using (IRepositoryContext repo = RepositoryFactory.GetContextManager().GetContext<ProfileMasterTable>(Host.Params()))
+            // Opened while German is set, the context starts with the German model.
+            RepositorySettings.Instance.Language = eLanguageID.German_DE;
+            try
             {
-                Assert.Equal("Beam/Hot rolled", Names(repo));
-                var english = DatabaseCompiledModelCache.baseModels[new DatabaseCompiledModelCacheKey(eLanguageID.English_US, eDatabase.ProfileSetup)];
-                try
+                using (IRepositoryContext repo = RepositoryFactory.GetContextManager().GetContext<ProfileMasterTable>(Host.Params()))
                 {
+                    Assert.Equal("Träger/Warmgewalzt", Names(repo));
+                    RepositorySettings.Instance.Language = eLanguageID.English_US;
+                    Assert.Equal("Beam/Hot rolled", Names(repo));
+                    var english = DatabaseCompiledModelCache.baseModels[new DatabaseCompiledModelCacheKey(eLanguageID.English_US, eDatabase.ProfileSetup)];
                     RepositorySettings.Instance.Language = eLanguageID.German_DE;
                     Assert.Equal("Träger/Warmgewalzt", Names(repo));
-                }
-                finally
-                {
                     RepositorySettings.Instance.Language = eLanguageID.English_US;
+                    Assert.Equal("Beam/Hot rolled", Names(repo));
+                    Assert.Same(english, DatabaseCompiledModelCache.baseModels[new DatabaseCompiledModelCacheKey(eLanguageID.English_US, eDatabase.ProfileSetup)]);
                 }
-                Assert.Equal("Beam/Hot rolled", Names(repo));
-                Assert.Same(english, DatabaseCompiledModelCache.baseModels[new DatabaseCompiledModelCacheKey(eLanguageID.English_US, eDatabase.ProfileSetup)]);
+            }
+            finally
+            {
+                RepositorySettings.Instance.Language = eLanguageID.English_US;
             }
         }
     }

@@ -25,9 +25,9 @@ namespace ASRepository.Impl
             ID = string.Empty;
             _target = target;
             _dbConnFactory = connFactory;
-            // Starts with the English model. Later language switches rebuild through
+            // Starts with the current language's model. Later language switches rebuild through
             // LanguageChanged.
-            InitContext(eLanguageID.English_US);
+            InitContext(RepositorySettings.Instance.Language);
 
             RepositorySettings.Instance.LanguageChanged += LanguageChanged;
         }
