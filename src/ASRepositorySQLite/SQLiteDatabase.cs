@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.IO;
 using System.Reflection;
 
@@ -172,9 +173,8 @@ namespace ASRepositorySQLite
                     ddl = reader.GetString(0);
                 }
                 reader.Close(); 
-                // Plain text replace: every occurrence of the old name in the DDL changes,
-                // including inside column names that contain it.
-                ddl = ddl.Replace(originalTable, targetTable);
+                // Only the table name after CREATE TABLE changes, not column names that contain it.
+                ddl = new Regex("(?<=^CREATE TABLE [\"\\[`']?)" + Regex.Escape(originalTable)).Replace(ddl, m => targetTable, 1);
 
                 //create table with schema
                 DbCommand createCommand = CreateCommand(ddl, connection);

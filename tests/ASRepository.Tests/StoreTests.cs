@@ -135,11 +135,12 @@ namespace ASRepository.Tests
         {
             using (DbConnection conn = OpenNewFile("J7-tables.sqlite"))
             {
-                db.CreateTable(conn, "Parts", new[] { "\"ID\" INTEGER", "\"Name\" TEXT(20)" }, new[] { "ID" });
-                Host.Execute(conn, "INSERT INTO Parts (Name) VALUES ('plate'),('beam')");
+                db.CreateTable(conn, "Parts", new[] { "\"ID\" INTEGER", "\"PartsName\" TEXT(20)" }, new[] { "ID" });
+                Host.Execute(conn, "INSERT INTO Parts (PartsName) VALUES ('plate'),('beam')");
                 Assert.True(DatabaseAccess.GetTableColumnsInfo(db, conn, "Parts").Single(c => c.Name == "ID").IsKey);
 
                 db.CopyTable(eDatabase.KernelTWS, "Parts", "PartsCopy", false);
+                Assert.Equal(new[] { "ID", "PartsName" }, DatabaseAccess.GetTableColumnsInfo(db, conn, "PartsCopy").Select(c => c.Name));
                 Assert.Equal(2, Host.Scalar(conn, "SELECT COUNT(*) FROM PartsCopy"));
                 db.CopyTable(eDatabase.KernelTWS, "Parts", "PartsCopy", true);
                 Assert.Equal(0, Host.Scalar(conn, "SELECT COUNT(*) FROM PartsCopy"));
