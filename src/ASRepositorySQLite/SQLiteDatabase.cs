@@ -173,8 +173,9 @@ namespace ASRepositorySQLite
                     ddl = reader.GetString(0);
                 }
                 reader.Close(); 
-                // Only the table name after CREATE TABLE changes, not column names that contain it.
-                ddl = new Regex("(?<=^CREATE TABLE [\"\\[`']?)" + Regex.Escape(originalTable)).Replace(ddl, m => targetTable, 1);
+                // Only the table name after CREATE TABLE changes, not column names that contain it,
+                // in any letter case, as the LIKE lookup above finds it.
+                ddl = new Regex("(?<=^CREATE TABLE [\"\\[`']?)" + Regex.Escape(originalTable), RegexOptions.IgnoreCase).Replace(ddl, m => targetTable, 1);
 
                 //create table with schema
                 DbCommand createCommand = CreateCommand(ddl, connection);
@@ -250,8 +251,8 @@ namespace ASRepositorySQLite
         }
 
         /// <summary>
-        /// ci replaces the whole column definition, name included; rows are copied by the existing
-        /// column names.
+        /// ci replaces the whole column definition, name included; the column's rows are copied
+        /// into ci's name, the others by their existing names.
         /// </summary>
         public void ModifyColumn(DbConnection connection, string table, string column, ColumnInfo ci)
         {
@@ -259,8 +260,10 @@ namespace ASRepositorySQLite
             int index = info.FindIndex(c => c.Name == column);
             if (index >= 0)
             {
+                var values = info.ToDictionary(c => c.Name, c => c.Name);
+                values[column] = ci.Name;
                 info[index] = ci;
-                CreateNewTableFrom(connection, table, info);
+                CreateNewTableFrom(connection, table, info, values);
             }
         }
 

@@ -139,7 +139,7 @@ namespace ASRepository.Tests
                 Host.Execute(conn, "INSERT INTO Parts (PartsName) VALUES ('plate'),('beam')");
                 Assert.True(DatabaseAccess.GetTableColumnsInfo(db, conn, "Parts").Single(c => c.Name == "ID").IsKey);
 
-                db.CopyTable(eDatabase.KernelTWS, "Parts", "PartsCopy", false);
+                db.CopyTable(eDatabase.KernelTWS, "parts", "PartsCopy", false);
                 Assert.Equal(new[] { "ID", "PartsName" }, DatabaseAccess.GetTableColumnsInfo(db, conn, "PartsCopy").Select(c => c.Name));
                 Assert.Equal(2, Host.Scalar(conn, "SELECT COUNT(*) FROM PartsCopy"));
                 db.CopyTable(eDatabase.KernelTWS, "Parts", "PartsCopy", true);
@@ -162,12 +162,12 @@ namespace ASRepository.Tests
                 db.RenameColumn(conn, "Parts", "Name", "Title");
                 Assert.Equal(2, Host.Scalar(conn, "SELECT COUNT(*) FROM Parts WHERE Title IN ('plate','beam')"));
 
-                db.ModifyColumn(conn, "Parts", "Title", new ColumnInfo { Name = "Title", DataType = "System.String", MaxLength = 80 });
-                var title = DatabaseAccess.GetTableColumnsInfo(db, conn, "Parts").Single(c => c.Name == "Title");
-                Assert.Equal(("TEXT", 80), (title.SqlDataType, title.MaxLength));
-                Assert.Equal(1, Host.Scalar(conn, "SELECT COUNT(*) FROM Parts WHERE Title = 'beam'"));
+                db.ModifyColumn(conn, "Parts", "Title", new ColumnInfo { Name = "Label", DataType = "System.String", MaxLength = 80 });
+                var label = DatabaseAccess.GetTableColumnsInfo(db, conn, "Parts").Single(c => c.Name == "Label");
+                Assert.Equal(("TEXT", 80), (label.SqlDataType, label.MaxLength));
+                Assert.Equal(1, Host.Scalar(conn, "SELECT COUNT(*) FROM Parts WHERE Label = 'beam'"));
 
-                db.RemoveColumn(conn, "Parts", "Title");
+                db.RemoveColumn(conn, "Parts", "Label");
                 var columns = DatabaseAccess.GetTableColumnsInfo(db, conn, "Parts");
                 Assert.Equal(new[] { "ID", "Weight" }, columns.Select(c => c.Name));
                 Assert.True(columns[0].IsKey);
