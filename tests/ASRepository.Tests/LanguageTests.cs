@@ -1,3 +1,4 @@
+using System;
 using System.Data.Common;
 using System.Linq;
 
@@ -36,9 +37,10 @@ namespace ASRepository.Tests
 
             // Opened while German is set, the context starts with the German model.
             RepositorySettings.Instance.Language = eLanguageID.German_DE;
+            IRepositoryContext repo;
             try
             {
-                using (IRepositoryContext repo = RepositoryFactory.GetContextManager().GetContext<ProfileMasterTable>(Host.Params()))
+                using (repo = RepositoryFactory.GetContextManager().GetContext<ProfileMasterTable>(Host.Params()))
                 {
                     Assert.Equal("Träger/Warmgewalzt", Names(repo));
                     RepositorySettings.Instance.Language = eLanguageID.English_US;
@@ -50,6 +52,10 @@ namespace ASRepository.Tests
                     Assert.Equal("Beam/Hot rolled", Names(repo));
                     Assert.Same(english, DatabaseCompiledModelCache.baseModels[new DatabaseCompiledModelCacheKey(eLanguageID.English_US, eDatabase.ProfileSetup)]);
                 }
+
+                // A disposed context stays disposed at later switches.
+                RepositorySettings.Instance.Language = eLanguageID.German_DE;
+                Assert.Throws<InvalidOperationException>(() => Names(repo));
             }
             finally
             {

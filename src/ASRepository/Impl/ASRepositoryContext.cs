@@ -123,6 +123,8 @@ namespace ASRepository.Impl
                 return;
 
             _dbCtxBase.Dispose();
+            // A disposed context is no longer rebuilt at language switches, nor kept alive by them.
+            RepositorySettings.Instance.LanguageChanged -= LanguageChanged;
 
            isDisposed = true;
        }
