@@ -92,8 +92,8 @@ namespace ASRepositorySQLite
             // Release callback is wired in, so releasing the context reports back to
             // ReleaseRepository.
             ASRepositoryContext repo = new ASRepositoryContext(ASDatabaseStructures.GetDatabase<T>(contextParams), new SQLiteDbConnectionFactory());
-            ((IRepositoryContext)repo).ID = GetContextId<T>(contextParams);
-            repo.temp = ReleaseRepository;
+            repo.ID = GetContextId<T>(contextParams);
+            repo.OnDisposing = ReleaseRepository;
             return repo;
         }
 

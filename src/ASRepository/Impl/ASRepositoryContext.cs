@@ -59,8 +59,7 @@ namespace ASRepository.Impl
 
         private void LanguageChanged(object sender, LanguageChangedEventArgs e)
         {
-            var newLang = e.Language;
-            InitContext(newLang);
+            InitContext(e.Language);
         }
 
         /// <summary>
@@ -108,7 +107,7 @@ namespace ASRepository.Impl
         private bool isDisposed = false;
        
         
-      public OnDisposingRepositoryContext temp = null;
+      public OnDisposingRepositoryContext OnDisposing = null;
 
        public delegate bool OnDisposingRepositoryContext(string id);
 
@@ -119,7 +118,7 @@ namespace ASRepository.Impl
 
             // The callback can veto disposal by returning false. The flag then stays unset, so a
             // later call tries again.
-            if ((temp != null) && (temp(ID)) == false)
+            if ((OnDisposing != null) && (OnDisposing(ID)) == false)
                 return;
 
             _dbCtxBase.Dispose();
