@@ -123,7 +123,7 @@ namespace ASRepositorySQLite
                                 // Copied in 4096-byte chunks until Read returns 0.
                                 byte[] buffer = new byte[4096];
                                 int bytesRead;
-                                while ((bytesRead = resource.Read(buffer, 0, 4096)) > 0)
+                                while ((bytesRead = resource.Read(buffer, 0, buffer.Length)) > 0)
                                     output.Write(buffer, 0, bytesRead);
                             }
                         }
@@ -321,8 +321,7 @@ namespace ASRepositorySQLite
 
             if (pkColumns.Count > 0)
             {
-                // Placeholder {0} is unused; only the quoted key list goes in at {1}.
-                primaryKeyConstraints = string.Format(", PRIMARY KEY ({1})", table, String.Join(",", pkColumns.Select(c => builder.QuoteIdentifier(c))));
+                primaryKeyConstraints = string.Format(", PRIMARY KEY ({0})", String.Join(",", pkColumns.Select(c => builder.QuoteIdentifier(c))));
             }
 
             string query = "CREATE TABLE {0} ({1}{2})";
