@@ -115,8 +115,8 @@ namespace ASRepositorySQLite
         /// </summary>
         public override string GetDatabasePath(eDatabase db)
         {
-            var str = new SQLiteConnectionStringBuilder(GetConnectionString(db));
-            return str.DataSource;
+            var builder = new SQLiteConnectionStringBuilder(GetConnectionString(db));
+            return builder.DataSource;
         }
 
         /// <summary>
