@@ -44,7 +44,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J1_EachStoreWritesAndReadsBackItsEntities()
+        public void EachStoreWritesAndReadsBackItsEntities()
         {
             host.Table(eDatabase.Base, "INFOes", "ID INTEGER");
             int info = Write(new INFO()).ID;
@@ -94,7 +94,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J2_ContextsAreSharedPerStoreAndProjectAndReleasedByTheLastUser()
+        public void ContextsAreSharedPerStoreAndProjectAndReleasedByTheLastUser()
         {
             host.Table(eDatabase.Base, "INFOes", "ID INTEGER");
             var manager = RepositoryFactory.GetContextManager();
@@ -117,7 +117,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J3_CreateGivesEachStoreItsContextType()
+        public void CreateGivesEachStoreItsContextType()
         {
             var expected = new (eDatabase, string)[]
             {
@@ -128,7 +128,7 @@ namespace ASRepository.Tests
                 (eDatabase.GTCMapping, "GTCMappingDb"), (eDatabase.AddIn, "AddinDb"), (eDatabase.CurrentProject, "CurrentProjectDb"),
                 (eDatabase.Project, "ProjectDb"), (eDatabase.ProjectDetail, "DetailsDb")
             };
-            var file = new DbFile(host.Folder + "J3.sqlite");
+            var file = new DbFile(host.Folder + "contexttypes.sqlite");
             foreach (var (db, type) in expected)
                 using (ASDbContext ctx = ASDbContext.Create(db, host.Db.CreateConnection(file), null))
                     Assert.Equal(type, ctx.GetType().Name);
@@ -137,7 +137,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J4_GetDatabaseHandsOutTheSQLiteStoreOperations()
+        public void GetDatabaseHandsOutTheSQLiteStoreOperations()
         {
             IDatabase db = RepositoryFactory.GetContextManager().GetDatabase();
             Assert.IsType<SQLiteDatabase>(db);

@@ -24,7 +24,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J9_SwitchingTheLanguageRebuildsOpenContextsWithLocalizedColumns()
+        public void SwitchingTheLanguageRebuildsOpenContextsWithLocalizedColumns()
         {
             host.Table(eDatabase.ProfileSetup, "ProfileMasterTables", "ID INTEGER", "RunName TEXT", "RunName_DE TEXT");
             host.Table(eDatabase.ProfileSetup, "ProfileSubtypes", "ID INTEGER", "Description TEXT", "Description_DE TEXT");

@@ -45,7 +45,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J5_StoresPointAtTheirFilesAndMoveToAnother()
+        public void StoresPointAtTheirFilesAndMoveToAnother()
         {
             string plain = "data source=" + host.Folder + "AstorKernelEnvironment.sqlite";
             Assert.Equal(plain, db.GetConnectionString(eDatabase.Environment));
@@ -75,7 +75,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J5_ReadOnlyDefaultMakesWritesFailAndKeepsThePlainPath()
+        public void ReadOnlyDefaultMakesWritesFailAndKeepsThePlainPath()
         {
             host.Table(eDatabase.KernelEnvironment, "NumberingMethods", "ID INTEGER");
             string path = db.GetDatabasePath(eDatabase.KernelEnvironment);
@@ -98,7 +98,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J5_TestConnectionTellsWhetherTheStoreOpens()
+        public void TestConnectionTellsWhetherTheStoreOpens()
         {
             string message = null;
             Assert.Equal(1, db.TestConnection(eDatabase.Prompts, ref message));
@@ -110,13 +110,13 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J6_CreateDatabaseFileMakesAnEmptyOrABlankStoreAndKeepsAnExistingFile()
+        public void CreateDatabaseFileMakesAnEmptyOrABlankStoreAndKeepsAnExistingFile()
         {
-            var empty = new DbFile(host.Folder + "J6-default.sqlite");
+            var empty = new DbFile(host.Folder + "default.sqlite");
             Assert.Equal(1, db.CreateDatabaseFile(empty, eDatabaseType.DEFAULT));
             Assert.Equal(0, new FileInfo(empty.Path).Length);
 
-            var blank = new DbFile(host.Folder + "J6-blank.sqlite");
+            var blank = new DbFile(host.Folder + "blank.sqlite");
             Assert.Equal(1, db.CreateDatabaseFile(blank, eDatabaseType.BLANK));
             using (ASDbContext ctx = ASDbContext.Create(eDatabase.Details, db.CreateConnection(blank), null))
             {
@@ -131,9 +131,9 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J7_TablesAreCreatedCopiedAndRenamed()
+        public void TablesAreCreatedCopiedAndRenamed()
         {
-            using (DbConnection conn = OpenNewFile("J7-tables.sqlite"))
+            using (DbConnection conn = OpenNewFile("tables.sqlite"))
             {
                 db.CreateTable(conn, "Parts", new[] { "\"ID\" INTEGER", "\"PartsName\" TEXT(20)" }, new[] { "ID" });
                 Host.Execute(conn, "INSERT INTO Parts (PartsName) VALUES ('plate'),('beam')");
@@ -152,9 +152,9 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J7_ColumnChangesRebuildTheTableKeepingRowsAndKey()
+        public void ColumnChangesRebuildTheTableKeepingRowsAndKey()
         {
-            using (DbConnection conn = OpenNewFile("J7-columns.sqlite"))
+            using (DbConnection conn = OpenNewFile("columns.sqlite"))
             {
                 db.CreateTable(conn, "Parts", new[] { "\"ID\" INTEGER", "\"Name\" TEXT(20)", "\"Weight\" DOUBLE" }, new[] { "ID" });
                 Host.Execute(conn, "INSERT INTO Parts (Name, Weight) VALUES ('plate', 1.5),('beam', 2.5)");
@@ -178,7 +178,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J7_SqlTypesFollowTheClrTypeAndTheDeclaredLength()
+        public void SqlTypesFollowTheClrTypeAndTheDeclaredLength()
         {
             Assert.Equal("TEXT(50)", db.GetSQLTypeFromDataType("System.String", 50));
             Assert.Equal("TEXT", db.GetSQLTypeFromDataType("System.String", 300));
@@ -191,9 +191,9 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void J8_AdoNetObjectsWorkTogetherOnASQLiteConnection()
+        public void AdoNetObjectsWorkTogetherOnASQLiteConnection()
         {
-            using (DbConnection conn = OpenNewFile("J8.sqlite"))
+            using (DbConnection conn = OpenNewFile("adonet.sqlite"))
             {
                 db.CreateTable(conn, "Parts", new[] { "\"ID\" INTEGER", "\"Name\" TEXT" }, new[] { "ID" });
                 Host.Execute(conn, "INSERT INTO Parts (Name) VALUES ('plate'),('beam')");
