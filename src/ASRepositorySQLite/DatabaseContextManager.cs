@@ -28,7 +28,7 @@ namespace ASRepositorySQLite
             public IRepositoryContext RepoCtx = null;
             public int RepoCtxRefCount = 0;
         }
-        private Dictionary<string, RepoInfo> _cxtDic = new Dictionary<string, RepoInfo>();
+        private Dictionary<string, RepoInfo> _ctxDic = new Dictionary<string, RepoInfo>();
         //method for getting database context
 
         public IRepositoryContext GetContext<T>(Dictionary<string, string> contextParams) where T : class
@@ -42,7 +42,7 @@ namespace ASRepositorySQLite
                 // The key contains the thread id, so each thread gets its own context and sharing
                 // only happens within a thread.
                 string repoId = GetContextId<T>(contextParams);
-                _cxtDic.TryGetValue(repoId, out repoInfo);
+                _ctxDic.TryGetValue(repoId, out repoInfo);
                 if (repoInfo != null)
                 {
                     repoInfo.RepoCtxRefCount++;
@@ -56,7 +56,7 @@ namespace ASRepositorySQLite
                     ctx = repoInfo.RepoCtx = CreateContext<T>(contextParams);
                     ctx.ID = repoId;
                     repoInfo.RepoCtxRefCount = 1;
-                    _cxtDic.Add(repoId, repoInfo);
+                    _ctxDic.Add(repoId, repoInfo);
                 }
             }
             return ctx;
@@ -73,14 +73,14 @@ namespace ASRepositorySQLite
             {
                 RepoInfo repoInfo = null;
 
-                _cxtDic.TryGetValue(ctxId, out repoInfo);
+                _ctxDic.TryGetValue(ctxId, out repoInfo);
                 if (repoInfo != null)
                 {
                     repoInfo.RepoCtxRefCount--;
                     count = repoInfo.RepoCtxRefCount;
                     if (repoInfo.RepoCtxRefCount == 0)
                     {
-                        _cxtDic.Remove(ctxId);
+                        _ctxDic.Remove(ctxId);
                     }
                 }
             }
